@@ -107,7 +107,7 @@ namespace OpenWa
                 MaxTimeout = _configuration.Timeout,
             };
 
-            _client = new RestClient(_clientOptions, configureSerialization: s => s.UseNewtonsoftJson());
+            _client = new RestClient(_clientOptions).UseNewtonsoftJson();
 
             if (!String.IsNullOrWhiteSpace(_apiKey))
             {
@@ -136,7 +136,7 @@ namespace OpenWa
             // request always goes out as POST.
             var request = new RestRequest($"{methodName}", Method.Get)
             {
-                Timeout = _configuration.GetMethodTimeout(methodName),
+                Timeout = _configuration.GetMethodTimeout(methodName, _configuration.RequestTimeout),
                 Method = Method.Post,
             };
 
@@ -156,7 +156,7 @@ namespace OpenWa
         {
             var request = new RestRequest($"{methodName}", Method.Get)
             {
-                Timeout = _configuration.GetMethodTimeout(methodName),
+                Timeout = _configuration.GetMethodTimeout(methodName, _configuration.RequestTimeout),
                 Method = Method.Get,
             };
 

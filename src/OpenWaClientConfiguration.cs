@@ -20,7 +20,8 @@ namespace OpenWa
         public IDictionary<string, int> MethodsTimeout { get; set; } = new Dictionary<string, int>();
 
         /// <summary>
-        /// A null dictionary or missing name yields defaultTimeout, 10000 ms, not Timeout.
+        /// A null dictionary or missing name yields defaultTimeout, which the request builders pass
+        /// as RequestTimeout.
         /// </summary>
         public int GetMethodTimeout(string methodName, int defaultTimeout = 10000)
         {

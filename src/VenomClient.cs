@@ -11,7 +11,7 @@ namespace OpenWa
     {
         /// <summary>
         /// Endpoint groups: messaging and queries sit under "api/", session control (restart,
-        /// status, qr, screenshot) under "client/".
+        /// refresh, status, qr, screenshot) under "client/".
         /// </summary>
         private const string API = "api/";
         private const string CLIENT_API = "client/";
@@ -206,6 +206,13 @@ namespace OpenWa
             // Posts with no body; the endpoint name alone triggers the restart.
             return await ExecuteAsync<OpenWaResponse>(
                 GenerateClientPostRequest("restart", null)
+            );
+        }
+
+        public override async Task<OpenWaResponse> RefreshAsync()
+        {
+            return await ExecuteAsync<OpenWaResponse>(
+                GenerateClientPostRequest("refresh", null)
             );
         }
 

@@ -1,0 +1,2 @@
+// Stand-in for the WhatsApp HTTP gateway: see GatewayApp.
+Gateway.GatewayApp.Build(args).Run();
