@@ -14,7 +14,7 @@ public record Network(bool Business, Account[] Accounts);
 public class Session
 {
     public Network Network { get; private set; } = Load();
-    public string Status { get; private set; } = "CONNECTED";
+    public string Status { get; } = "CONNECTED";
     public string LastStatus { get; private set; } = "STARTING";
     public string PairingCode { get; private set; } = NewCode();
     public List<string> Messages { get; } = new();
@@ -30,7 +30,6 @@ public class Session
     {
         LastStatus = Status;
         Network = Load();
-        Status = "CONNECTED";
         if (newCode) PairingCode = NewCode();
     }
 
@@ -77,6 +76,8 @@ public static class GatewayApp
             if (problem != null) return Results.Json(new { success = false, error = new { message = problem } });
             return Results.Json(new { success = true, response = $"true_{chatId}_{session.Record(chatId!, text!)}" });
         }
+        IResult SendText(JsonNode? args, string chatKey, string textKey) => Send(Text(args, chatKey), Text(args, textKey),
+            string.IsNullOrEmpty(Text(args, textKey)) ? $"{textKey} is empty" : null);
         IResult SendFile(JsonObject b, string kind)
         {
             var path = Text(b, "path");
@@ -94,10 +95,8 @@ public static class GatewayApp
         var business = () => Answer(session.Network.Business);
         var screenshot = () => Data(session.Picture());
 
-        app.MapPost("sendText", (JsonObject b) => Send(Text(b["args"], "to"), Text(b["args"], "content"),
-            string.IsNullOrEmpty(Text(b["args"], "content")) ? "content is empty" : null));
-        app.MapPost("sendVCard", (JsonObject b) => Send(Text(b["args"], "chatId"), Text(b["args"], "vcard"),
-            string.IsNullOrEmpty(Text(b["args"], "vcard")) ? "vcard is empty" : null));
+        app.MapPost("sendText", (JsonObject b) => SendText(b["args"], "to", "content"));
+        app.MapPost("sendVCard", (JsonObject b) => SendText(b["args"], "chatId", "vcard"));
         app.MapPost("isConnected", connected);
         app.MapPost("isBusiness", business);
         app.MapPost("refresh", () => Reload(false));
@@ -106,8 +105,7 @@ public static class GatewayApp
         app.MapGet("getAllGroups", groups);
         app.MapGet("getAllContacts", contacts);
 
-        app.MapPost("api/sendText", (JsonObject b) => Send(Text(b, "chatId"), Text(b, "text"),
-            string.IsNullOrEmpty(Text(b, "text")) ? "text is empty" : null));
+        app.MapPost("api/sendText", (JsonObject b) => SendText(b, "chatId", "text"));
         app.MapPost("api/sendList", (JsonObject b) => Send(Text(b, "chatId"), $"list {Text(b, "title")} {Text(b, "body")}",
             b["sections"]?.AsArray().Any(s => s?["rows"]?.AsArray().Count > 0) == true ? null : "the list has no rows"));
         app.MapPost("api/sendButtons", (JsonObject b) => Send(Text(b, "chatId"), $"buttons {Text(b, "title")}",
