@@ -25,7 +25,7 @@ namespace OpenWa
         /// <summary>
         /// Domain suffix of a group chat id
         /// </summary>
-        public static readonly string ContactDomain1 = "@g.us";
+        public static readonly string GroupDomain = "@g.us";
 
         /// <summary>
         /// Transport failures throw ApiException; an HTTP error status without an exception returns
@@ -65,7 +65,7 @@ namespace OpenWa
         protected virtual string PrepareTo(string to)
         {
             // A null id throws here, since EndsWith is called on it directly.
-            if (!to.EndsWith(ContactDomain) && !to.EndsWith(ContactDomain1))
+            if (!to.EndsWith(ContactDomain) && !to.EndsWith(GroupDomain))
             {
                 return to + ContactDomain;
             }
