@@ -265,16 +265,16 @@ namespace OpenWa
 
             startIndex += field.Length;
 
-            var lastUrlIndex = vcard.IndexOf(lastSplit, startIndex);
+            var endIndex = vcard.IndexOf(lastSplit, startIndex);
 
             // Turns the terminator's position into a length. For "FN:Ann\n" the start is 3 and the
             // newline is at 6, giving "Ann". A missing terminator (-1) goes negative and returns
             // null.
-            lastUrlIndex -= startIndex;
+            endIndex -= startIndex;
 
-            if (lastUrlIndex < 0) return null;
+            if (endIndex < 0) return null;
 
-            return vcard.Substring(startIndex, lastUrlIndex);
+            return vcard.Substring(startIndex, endIndex);
         }
     }
 }
