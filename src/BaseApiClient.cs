@@ -132,12 +132,9 @@ namespace OpenWa
 
         protected virtual RestRequest GeneratePostRequest(string methodName, object? body = null)
         {
-            // The constructor takes Get, but the initializer overwrites Method to Post, so the
-            // request always goes out as POST.
-            var request = new RestRequest($"{methodName}", Method.Get)
+            var request = new RestRequest(methodName, Method.Post)
             {
                 Timeout = _configuration.GetMethodTimeout(methodName, _configuration.RequestTimeout),
-                Method = Method.Post,
             };
 
             if (body != null)
@@ -154,10 +151,9 @@ namespace OpenWa
         /// </summary>
         protected virtual RestRequest GenerateGetRequest(string methodName, params KeyValuePair<string, string>[] parameters)
         {
-            var request = new RestRequest($"{methodName}", Method.Get)
+            var request = new RestRequest(methodName, Method.Get)
             {
                 Timeout = _configuration.GetMethodTimeout(methodName, _configuration.RequestTimeout),
-                Method = Method.Get,
             };
 
             if (parameters != null)
