@@ -122,7 +122,7 @@ namespace OpenWa
         /// </summary>
         protected virtual WebExceptionStatus? GetWebExceptionStatus(Exception errorException)
         {
-            if (typeof(OperationCanceledException).IsAssignableFrom(errorException.GetType()))
+            if (errorException is OperationCanceledException)
             {
                 return WebExceptionStatus.Timeout;
             }
